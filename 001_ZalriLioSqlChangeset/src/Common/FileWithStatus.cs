@@ -5,6 +5,7 @@ namespace ZalriLio.SqlChangeset.Common
 	/// <summary>
 	/// A file path and its status.
 	/// </summary>
+	[Serializable]
 	public class FileWithStatus
 	{
 		/// <summary>
