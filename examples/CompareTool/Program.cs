@@ -265,9 +265,10 @@ namespace CompareTool
 			var differences = new List<ObjectDifference>();
 			foreach (var obj1 in database1.Objects)
 			{
+				var key = Key(obj1);
 				IDatabaseObject obj2;
-				objects2.TryGetValue(Key(obj1), out obj2);
-				objects2.Remove(Key(obj1));
+				objects2.TryGetValue(key, out obj2);
+				objects2.Remove(key);
 				differences.Add(new ObjectDifference(obj1, obj2, obj2 != null && SameScript(obj1.Script, obj2.Script, options)));
 			}
 			differences.AddRange(objects2.Values.Select(obj2 => new ObjectDifference(null, obj2, false)));
