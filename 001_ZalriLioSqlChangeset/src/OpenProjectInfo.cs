@@ -131,6 +131,8 @@ namespace ZalriLio.SqlChangeset
 			_name = reader.GetAttribute("Name");
 			_path = reader.GetAttribute("Path");
 			_user = reader.GetAttribute("User");
+			// Moves past the element, so the caller reads on from what follows it.
+			reader.Skip();
 		}
 
 		void IXmlSerializable.WriteXml(XmlWriter writer)

@@ -201,6 +201,13 @@ namespace ZalriLio.Tests
 			Assert.Equal("$/Project/Db", copy.DisplayPath);
 			Assert.Equal("plain", new OpenProjectInfo("plain", "", null, "").DisplayPath);
 			Assert.NotEqual(info, new OpenProjectInfo(info.Name, info.Path, "other", info.LocalPath));
+
+			// Inside a larger document, the reader must end past each element.
+			var list = new[] { info, new OpenProjectInfo("second", "Two", "someone", "/work/two") };
+			var listSerializer = new XmlSerializer(typeof(OpenProjectInfo[]));
+			var listText = new StringWriter();
+			listSerializer.Serialize(listText, list);
+			Assert.Equal(list, (OpenProjectInfo[])listSerializer.Deserialize(new StringReader(listText.ToString())));
 		}
 	}
 
