@@ -140,7 +140,11 @@ namespace ZalriLio.SqlChangeset
 			writer.WriteAttributeString("LocalPath", _localPath);
 			writer.WriteAttributeString("Name", _name);
 			writer.WriteAttributeString("Path", _path);
-			writer.WriteAttributeString("User", _user);
+			// A null user is left out, so it reads back as null and not as empty text.
+			if (_user != null)
+			{
+				writer.WriteAttributeString("User", _user);
+			}
 		}
 
 		#endregion
