@@ -142,7 +142,7 @@ namespace ZalriLio.Tests
 		{
 			var regex = PathUtils.GetRegex("sql/*.SQL; a?.txt");
 			Assert.Matches(regex, "table.sql");
-			Assert.Matches(regex, "a.txt");
+			Assert.DoesNotMatch(regex, "a.txt");
 			Assert.Matches(regex, "ab.txt");
 			Assert.DoesNotMatch(regex, "abc.txt");
 			Assert.DoesNotMatch(regex, "table.sql.bak");

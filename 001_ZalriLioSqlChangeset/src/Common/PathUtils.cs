@@ -334,9 +334,9 @@ namespace ZalriLio.SqlChangeset.Common
 				// Any directory part is dropped, so "sql\*.txt" matches on "*.txt" alone.
 				wildcard = wildcard.Substring(wildcard.LastIndexOfAny(DirectorySeparatorChars) + 1);
 				wildcard = Regex.Escape(wildcard);
-				// After escaping, "*" becomes any run of characters, and "?" matches zero or one
+				// After escaping, "*" becomes any run of characters, and "?" matches exactly one
 				// character.
-				wildcard = wildcard.Replace("\\*", ".*").Replace("\\?", ".?");
+				wildcard = wildcard.Replace("\\*", ".*").Replace("\\?", ".");
 
 				if (pattern.Length > 0)
 				{
