@@ -147,13 +147,15 @@ namespace ZalriLio.SqlChangeset.Common
 		{
 			// The registry key is per assembly version, so a client built for another version will
 			// not find this install.
-			var key = Registry.LocalMachine.OpenSubKey(@"Software\ZalriLio\SQL Changeset\" + ChangesetVersion);
-			if (key != null)
+			using (var key = Registry.LocalMachine.OpenSubKey(@"Software\ZalriLio\SQL Changeset\" + ChangesetVersion))
 			{
-				var path = key.GetValue("ExeLocation") as string;
-				if (path != null && File.Exists(path))
+				if (key != null)
 				{
-					return path;
+					var path = key.GetValue("ExeLocation") as string;
+					if (path != null && File.Exists(path))
+					{
+						return path;
+					}
 				}
 			}
 
