@@ -189,7 +189,9 @@ namespace ZalriLio.SQLToolsCommandLine
                                 break;
                             case "ZalriLio.BackupReader.SqbReader.SqbReaderException":
                             case "ZalriLio.BackupReader.BackupReaderException":
-                                FatalExecutionExceptionHelper.Throw(ExitCodes.BackupPasswordError, ex, Strings.ERR_BACKUPERROR, ex.Message);
+                                // A backup that can't be read gets the code CommandProcessor gives the
+                                // same errors; only a missing password gets the password code.
+                                FatalExecutionExceptionHelper.Throw(ExitCodes.InvalidProject, ex, Strings.ERR_BACKUPERROR, ex.Message);
                                 break;
                         }
                     }
