@@ -2,7 +2,6 @@ using System;
 using System.IO;
 using System.Text;
 using System.Text.RegularExpressions;
-using System.IO;
 
 namespace ZalriLio.SqlChangeset.Common
 {
@@ -134,8 +133,7 @@ namespace ZalriLio.SqlChangeset.Common
 			const string paths = "\"<>|*?" + "/";
 			// Forward slash is included, so any path written with forward slashes counts as
 			// invalid here.
-			var invalidPaths = paths.ToCharArray();
-			return invalidPaths;
+			return paths.ToCharArray();
 		}
 
 		/// <summary>
@@ -182,9 +180,8 @@ namespace ZalriLio.SqlChangeset.Common
 				// invalid.
 				Path.GetDirectoryName(path);
 			}
-			catch (Exception ex)
+			catch (Exception)
 			{
-				ex.ToString();
 				return false;
 			}
 
@@ -347,8 +344,7 @@ namespace ZalriLio.SqlChangeset.Common
 
 			// The alternatives are anchored as a group, so every pattern must match the whole
 			// name. If no patterns are given the regex matches only the empty string.
-			var regex = new Regex("^(?:" + pattern + ")$", RegexOptions.IgnoreCase | RegexOptions.CultureInvariant);
-			return regex;
+			return new Regex("^(?:" + pattern + ")$", RegexOptions.IgnoreCase | RegexOptions.CultureInvariant);
 		}
 
 		/// <summary>

@@ -121,11 +121,9 @@ namespace ZalriLio.SqlChangeset.Common
 		{
 			try
 			{
-				string pipeName;
-				var configFolder = ConfigurationPath;
 				// The app writes its IPC channel name into the versioned configuration folder; if
 				// the file is missing, the connection fails.
-				pipeName = File.ReadAllText(Path.Combine(configFolder, "pipename.txt"));
+				var pipeName = File.ReadAllText(Path.Combine(ConfigurationPath, "pipename.txt"));
 
 				// Use .net remoting to attach an object
 				var changeList = (IChangeList)Activator.GetObject(
@@ -161,8 +159,7 @@ namespace ZalriLio.SqlChangeset.Common
 
 			// Falls back to a location file in the configuration folder when the registry has no
 			// usable path.
-			var configurationFolder = ConfigurationPath;
-			var locationFile = Path.Combine(configurationFolder, "location.txt");
+			var locationFile = Path.Combine(ConfigurationPath, "location.txt");
 			try
 			{
 				if (File.Exists(locationFile))
