@@ -45,8 +45,7 @@ namespace ZalriLio.SQLToolsCommandLine
 
                     // The merged text is re-encoded as UTF-8 whatever encoding the product spec
                     // was read with, so the XML declaration should not claim another encoding.
-                    var bytes = Encoding.UTF8.GetBytes(mergedSpec);
-                    return bytes;
+                    return Encoding.UTF8.GetBytes(mergedSpec);
                 }
             }
         }

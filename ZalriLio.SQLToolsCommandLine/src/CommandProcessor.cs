@@ -194,10 +194,10 @@ namespace ZalriLio.SQLToolsCommandLine
 			{
 				// This flag is set inside the loop, so it is true whenever at least one message
 				// was logged. The throw then follows every logged message.
-				bool first = false;
+				bool anyLogged = false;
 				foreach (ParserMessage message in messages)
 				{
-					first = true;
+					anyLogged = true;
 
 					string baseError;
 					switch (message.Type)
@@ -223,7 +223,7 @@ namespace ZalriLio.SQLToolsCommandLine
 					Logger.FatalError(string.Format(baseError, message.File.FullName, message.LineNumber));
 				}
 
-				if (first)
+				if (anyLogged)
 				{
 					// The exit code is set before throwing because Run only logs
 					// FatalExecutionException and does not change the code.

@@ -58,27 +58,26 @@ namespace ZalriLio.SQLToolsCommandLine
 					ownerSchemaStr.AppendFormat("[{0}]", diff.Obj2.Name);
 				}
 			}
-			string n;
+			string nameColumn;
 			// If name plus suffix would not fit in the name column less one space, the suffix
 			// moves to a second line indented past the type column.
 			if(name.Length + ownerSchemaStr.Length > colWidths.ObjectName - 1)
 			{
-				n = name;
+				nameColumn = name;
 				overflow = string.Format("{0}{1}{2}", Environment.NewLine, new string(' ', colWidths.ObjectType), Truncate(ownerSchemaStr.ToString(), colWidths.ObjectName));
 			}
 			else
-				n = name + ownerSchemaStr;
+				nameColumn = name + ownerSchemaStr;
 
 			// LeftTruncate is held to ObjectName - 1 so the final Truncate keeps a separating
 			// space.
-			n = Truncate(StringUtils.LeftTruncate(n, 0.3f, 3, colWidths.ObjectName-1), colWidths.ObjectName);
+			nameColumn = Truncate(StringUtils.LeftTruncate(nameColumn, 0.3f, 3, colWidths.ObjectName-1), colWidths.ObjectName);
 
 			// Each summary line repeats the type and name, and any overflow line follows every one
 			// of them.
 			foreach (string summaryLine in diff.DifferenceSummaryLines)
 			{
-				string both = typeName + n + summaryLine + overflow;
-				Logger.Log(both);
+				Logger.Log(typeName + nameColumn + summaryLine + overflow);
 			}
 		}
 
